@@ -22,6 +22,13 @@ namespace MaxFileInfo
 		private readonly Guid secondaryStreamId;
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
+		public GetMaxFileInfo()
+		{
+			this.primaryStreamId = new Guid("8ae822b9-7b37-4821-a74e-66f4600c6dff");
+			this.secondaryStreamId = new Guid("1c71ea94-c69a-4e15-9cea-18cd12c2e34a");
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
 		public List<MaxFileAsset> GetFileAssetMetaData(string fileName)
 		{
 			// Streams are looked up by the GUID written in braces and lower case; each read opens
@@ -105,7 +112,7 @@ namespace MaxFileInfo
                     int blockIndex = 0;
                     List<byte> list = new List<byte>();
                     list.AddRange(stream.ReadBytes(512));
-                    while (list.Count / 512 < blockCount)
+                    while ((list.Count + 512 - 1) / 512 < blockCount)
                     {
                         // Reads a 4-byte link at offset 512 of the buffer, which needs more than
                         // 512 bytes buffered or else it throws and the method returns null.

@@ -13,5 +13,7 @@ namespace MaxFileInfo
         Materials,
         UsedPlugIns,
         RenderData,
+        Reference,
+        Int,
     }
 }
