@@ -170,8 +170,18 @@ namespace MaxFileInfo
                             Flags = BitConverter.ToUInt16(pro.ReadBytes(2), 0),
                             Size = BitConverter.ToInt32(pro.ReadBytes(4), 0),
                             Reserved = BitConverter.ToInt16(pro.ReadBytes(4), 0),
-                            Data = pro.ReadBytes(40),
+                            Data = pro.ReadBytes(36),
                             Entries = new List<PropertyRecord>()
+                        });
+                        // The 36 data bytes are the record's header: category, UID, type.
+                        list[i].Entries.Add(new PropertyRecord
+                        {
+                            Header = new RecordHeader
+                            {
+                                AssetCategory = new Guid(list[i].Data.AsSpan(0, 16)),
+                                AssetUID = new Guid(list[i].Data.AsSpan(16, 16)),
+                                AssetType = BitConverter.ToUInt32(list[i].Data, 32)
+                            }
                         });
                     }
                     result = list.ToArray();
@@ -216,7 +226,7 @@ namespace MaxFileInfo
 				{
 					int start = stringOffset;
 					stringOffset = start + data.Skip(stringOffset + 1).TakeWhile((byte b) => b != 0).Count<byte>() + 2;
-					return Encoding.Unicode.GetString(data, start, data.Skip(stringOffset + 1).TakeWhile((byte b) => b != 0).Count<byte>());
+					return Encoding.ASCII.GetString(data, start, data.Skip(stringOffset + 1).TakeWhile((byte b) => b != 0).Count<byte>());
 				});
 				int position = 0;
 				List<MaxFileProperty> list = new List<MaxFileProperty>();
@@ -228,7 +238,7 @@ namespace MaxFileInfo
 					MaxFileProperty maxFileProperty = new MaxFileProperty();
 					if (position + 2 < data.Length)
 					{
-						maxFileProperty.Name = Encoding.Unicode.GetString(data, position, data.Skip(position).TakeWhile((byte l) => l != 0).Count());
+						maxFileProperty.Name = Encoding.ASCII.GetString(data, position, data.Skip(position).TakeWhile((byte l) => l != 0).Count());
 					}
 					position += data.Skip(position).TakeWhile((byte l) => l != 0).Count() + 2;
 					// The count is read 2 bytes past the name terminator, and the type 2 bytes
@@ -299,7 +309,7 @@ namespace MaxFileInfo
 					// the end; a stream shorter than 4 bytes throws and gives null.
 					while ((long)position < (long)(data.Length - tailLength))
 					{
-						string s = Encoding.Unicode.GetString(data, position, data.Skip(position).TakeWhile((byte l) => l != 0).Count());
+						string s = Encoding.ASCII.GetString(data, position, data.Skip(position).TakeWhile((byte l) => l != 0).Count());
 						list.Add(s);
 						position += data.Skip(position).TakeWhile((byte l) => l != 0).Count() + 1;
 					}
