@@ -73,9 +73,13 @@ namespace MaxFileInfo
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public List<MaxFileProperty> GetMaxFilePropert(string fileName)
 		{
-			byte[] content = this.ReadStreamContent(RecordSource.OpenRead(fileName), this.secondaryStreamId.ToString("B").ToLower());
-			AssetRecord[] records = this.ParseAssetRecords(this.ReadStreamContent(RecordSource.OpenRead(fileName), this.primaryStreamId.ToString("B").ToLower()));
+			byte[] content = this.ReadStreamContent(RecordSource.OpenRead(fileName), this.primaryStreamId.ToString("B").ToLower());
+			AssetRecord[] records = this.ParseAssetRecords(this.ReadStreamContent(RecordSource.OpenRead(fileName), this.secondaryStreamId.ToString("B").ToLower()));
 			List<PropertyRecord> entries = records == null ? null : records.SelectMany((AssetRecord r) => r.Entries).ToList();
+			if (content == null || entries == null)
+			{
+				return null;
+			}
 			if ((!content.Any<byte>() && !entries.Any<PropertyRecord>()) || (entries.Any((PropertyRecord p) => (p.Header.AssetType & 4294901760U & 33554432U) != 0U) && content.Any<byte>() && (long)content.Length < 16L))
 			{
 				return null;
