@@ -118,20 +118,17 @@ namespace MaxFileInfo
                     list.AddRange(stream.ReadBytes(512));
                     while ((list.Count + 512 - 1) / 512 < blockCount)
                     {
-                        // Reads a 4-byte link at offset 512 of the buffer, which needs more than
-                        // 512 bytes buffered or else it throws and the method returns null.
-                        int index = (int)(BitConverter.ToInt32(list.ToArray(), 512) * 4L + (long)blockIndex % 128L * 4L);
-                        stream.Position = index;
-                        int nextBlock = BitConverter.ToInt32(stream.ReadBytes(4), 0);
+                        // A stream's blocks follow one another: the next one is the block after
+                        // those already read.
+                        int nextBlock = list.Count / 512;
                         if (((list.Count / 512 > 2 && list.Count / 512 < blockCount - 2) || list.Count / 512 > blockCount + 2) && list.Count / 512 > 128)
                         {
                             int baseOffset = ((blockCount - 2) / 127 * 128 + (blockCount - 2) / 127 + 1) * 512;
                             stream.Position = baseOffset + (long)(blockIndex / 126 * 127) * 512L;
                             blockIndex = blockIndex - blockIndex / 126 * 126 + 1;
                         }
-                        list.Clear();
-                        // Block n is read from byte (n + 1) * 512, past a 512-byte header.
-                        stream.Position = (long)((nextBlock + 1) * 512);
+                        // Block n of the stream is read from byte n * 512 of it.
+                        stream.Position = (long)(nextBlock * 512);
                         list.AddRange(stream.ReadBytes(512));
                         blockIndex++;
                     }

@@ -36,14 +36,14 @@ namespace MaxFileInfo.Tests
 
 		[Fact]
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public void AStreamLongerThanOneBlockReadsAsNull()
+		public void AStreamLongerThanOneBlockIsReadWhole()
 		{
+			// The info stream runs on into block 1; its site names stay in block 0.
 			string longInfo = Sample.Copy(delegate(byte[] data)
 			{
-				BitConverter.GetBytes(600).CopyTo(data, 20);
+				BitConverter.GetBytes(1000).CopyTo(data, 20);
 			});
-			Assert.NotNull(new GetMaxFileInfo().GetFileAssetMetaData(Sample.FileName));
-			Assert.Null(new GetMaxFileInfo().GetFileAssetMetaData(longInfo));
+			Assert.Equal(2, new GetMaxFileInfo().GetFileAssetMetaData(longInfo).Count);
 		}
 	}
 }
