@@ -62,8 +62,8 @@ namespace MaxFileInfo
 					{
 						AssetID = assetID,
 						FileName = s,
-						ResolvedFilename = this.ParseProperties(maxStreamInfoContent, siteNames, this.ReadStrings(maxStreamInfoContent, 16).IndexOf(s) + 1)[0].Name,
-						Type = this.ParseProperties(maxStreamInfoContent, siteNames, this.ReadStrings(maxStreamInfoContent, 16).IndexOf(s) + 1)[1].Name
+						ResolvedFilename = this.ParseProperties(maxStreamInfoContent, siteNames, this.ReadStrings(maxStreamInfoContent, 16).IndexOf(s) + 1)?.ElementAtOrDefault(0)?.Name,
+						Type = this.ParseProperties(maxStreamInfoContent, siteNames, this.ReadStrings(maxStreamInfoContent, 16).IndexOf(s) + 1)?.ElementAtOrDefault(1)?.Name
 					});
 				});
 			});

@@ -27,5 +27,18 @@ namespace MaxFileInfo.Tests
 			Assert.Null(new GetMaxFileInfo().GetFileAssetMetaData(shortInfo));
 			Assert.StartsWith("Read missing.max ssets ===\nRead " + Sample.FileName + " ssets ===\nType:Bitmap", Sample.Run("-asset", "missing.max", Sample.FileName));
 		}
+
+		[Fact]
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void AnAssetIsListedWhenItsPropertiesStopBeforeTheType()
+		{
+			string otherType = Sample.Copy(delegate(byte[] data)
+			{
+				// Bitmap's type, at 0x42 of the info stream, becomes 1: one property is read.
+				data[512 + 0x42] = 1;
+			});
+			Assert.StartsWith("Read " + otherType + " ssets ===\n"
+				+ "Type:\tID:11111111-2222-3333-4444-555555555555\tFileName:3f2504e0-4f89-11d3-9a0c-0305e82c3301\tResolvedFilename:maps/bricks.png\n", Sample.Run("-asset", otherType));
+		}
 	}
 }
