@@ -85,10 +85,10 @@ namespace MaxFileInfo
 				return null;
 			}
 			// Entries flagged with bit 0x02000000 in the upper half of AssetType carry a count in
-			// the lower 16 bits, which ParseProperties uses for multi-value Int properties. First
-			// throws when no entry has the flag.
-			uint checkSumFlag = entries.First((PropertyRecord p) => (p.Header.AssetType & 4294901760U & 33554432U) != 0U).Header.AssetType & 65535U;
-			return this.ParseProperties(content, this.ReadStrings(content, 16), (int)checkSumFlag);
+			// the lower 16 bits, which ParseProperties uses for multi-value Int properties. A file
+			// with no such entry gives null.
+			uint? checkSumFlag = entries.FirstOrDefault((PropertyRecord p) => (p.Header.AssetType & 4294901760U & 33554432U) != 0U)?.Header.AssetType & 65535U;
+			return checkSumFlag == null ? null : this.ParseProperties(content, this.ReadStrings(content, 16), (int)checkSumFlag);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

@@ -30,6 +30,12 @@ namespace MaxFileInfo.Tests
 				+ "Name:maps/bricks.png    count:1   Type:Int\n\tValue:2048\n"
 				+ "print max file property info!\n", Sample.Run("-property", otherType));
 			Assert.StartsWith("======missing.max Properties ========\n======" + Sample.FileName + " Properties ========\nName:maps/bricks.png", Sample.Run("-property", "missing.max", Sample.FileName));
+			string noFlag = Sample.Copy(delegate(byte[] data)
+			{
+				// Record 1's AssetType, 0x02000003, loses its flag: no record carries a count.
+				data[1024 + 26 + 35] = 0;
+			});
+			Assert.StartsWith("======" + noFlag + " Properties ========\n======" + Sample.FileName + " Properties ========\nName:maps/bricks.png", Sample.Run("-property", noFlag, Sample.FileName));
 		}
 	}
 }
