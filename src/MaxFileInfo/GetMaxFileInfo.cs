@@ -96,9 +96,9 @@ namespace MaxFileInfo
 		{
 			byte[] secondaryContent = this.ReadStreamContent(RecordSource.OpenRead(fileName), this.secondaryStreamId.ToString());
 			byte[] primaryContent = this.ReadStreamContent(RecordSource.OpenRead(fileName), this.primaryStreamId.ToString());
-			// True only when both streams have data and the secondary stream is strictly shorter
-			// than the primary.
-			return secondaryContent.Any<byte>() && primaryContent.Any<byte>() && (long)secondaryContent.Length < (long)primaryContent.Length;
+			// True only when both streams can be read, have data and the secondary stream is
+			// strictly shorter than the primary.
+			return secondaryContent != null && primaryContent != null && secondaryContent.Any<byte>() && primaryContent.Any<byte>() && (long)secondaryContent.Length < (long)primaryContent.Length;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

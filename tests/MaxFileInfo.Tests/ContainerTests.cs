@@ -32,6 +32,7 @@ namespace MaxFileInfo.Tests
 			});
 			Assert.True(new GetMaxFileInfo().CheckMaxFile(Sample.FileName));
 			Assert.False(new GetMaxFileInfo().CheckMaxFile(swapped));
+			Assert.False(new GetMaxFileInfo().CheckMaxFile("missing.max"));
 		}
 
 		[Fact]
