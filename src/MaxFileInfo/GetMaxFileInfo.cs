@@ -227,7 +227,7 @@ namespace MaxFileInfo
 				{
 					int start = stringOffset;
 					stringOffset = start + data.Skip(stringOffset + 1).TakeWhile((byte b) => b != 0).Count<byte>() + 2;
-					return Encoding.ASCII.GetString(data, start, data.Skip(stringOffset + 1).TakeWhile((byte b) => b != 0).Count<byte>());
+					return Encoding.ASCII.GetString(data, start, data.Skip(start).TakeWhile((byte b) => b != 0).Count<byte>());
 				});
 				int position = 0;
 				List<MaxFileProperty> list = new List<MaxFileProperty>();

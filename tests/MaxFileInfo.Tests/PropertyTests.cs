@@ -15,6 +15,12 @@ namespace MaxFileInfo.Tests
 				+ "Name:Bitmap    count:2   Type:Reference\n\tValue:diffuse\n\tValue:specular\n"
 				+ "Name:Channels    count:3   Type:Int\n\tValue:10\n\tValue:20\n\tValue:30\n"
 				+ "print max file property info!\n", Sample.Run("-property", Sample.FileName));
+			string shortNext = Sample.Copy(delegate(byte[] data)
+			{
+				// "roughness", after "specular" in the string table, becomes "rough".
+				data[512 + 0x11D] = 0;
+			});
+			Assert.Contains("\tValue:diffuse\n\tValue:specular\n", Sample.Run("-property", shortNext));
 		}
 
 		[Fact]
