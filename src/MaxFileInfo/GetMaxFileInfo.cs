@@ -252,7 +252,7 @@ namespace MaxFileInfo
 					{
 						Enumerable.Range(0, maxFileProperty.Count).ToList<int>().ForEach(delegate(int i)
 						{
-							maxFileProperty.Values.Add(dictionary[(int)data[position + 2 * i]]);
+							maxFileProperty.Values.Add(dictionary[(int)BitConverter.ToUInt16(data, position + 2 * i)]);
 						});
 						position += 2 * maxFileProperty.Count;
 						list.Add(maxFileProperty);

@@ -15,12 +15,15 @@ namespace MaxFileInfo.Tests
 				+ "Name:Bitmap    count:2   Type:Reference\n\tValue:diffuse\n\tValue:specular\n"
 				+ "Name:Channels    count:3   Type:Int\n\tValue:10\n\tValue:20\n\tValue:30\n"
 				+ "print max file property info!\n", Sample.Run("-property", Sample.FileName));
-			string shortNext = Sample.Copy(delegate(byte[] data)
+			string otherValues = Sample.Copy(delegate(byte[] data)
 			{
-				// "roughness", after "specular" in the string table, becomes "rough".
+				// Bitmap's first key, at 0x44, becomes 0x0201 ("normal"), and "roughness", after
+				// "specular" in the string table, becomes "rough".
+				data[512 + 0x44] = 1;
+				data[512 + 0x45] = 2;
 				data[512 + 0x11D] = 0;
 			});
-			Assert.Contains("\tValue:diffuse\n\tValue:specular\n", Sample.Run("-property", shortNext));
+			Assert.Contains("\tValue:normal\n\tValue:specular\n", Sample.Run("-property", otherValues));
 		}
 
 		[Fact]
