@@ -87,8 +87,8 @@ namespace MaxFileInfo
 			// Entries flagged with bit 0x02000000 in the upper half of AssetType carry a count in
 			// the lower 16 bits, which ParseProperties uses for multi-value Int properties. A file
 			// with no such entry gives null.
-			uint? checkSumFlag = entries.FirstOrDefault((PropertyRecord p) => (p.Header.AssetType & 4294901760U & 33554432U) != 0U)?.Header.AssetType & 65535U;
-			return checkSumFlag == null ? null : this.ParseProperties(content, this.ReadStrings(content, 16), (int)checkSumFlag);
+			uint? valueCount = entries.FirstOrDefault((PropertyRecord p) => (p.Header.AssetType & 4294901760U & 33554432U) != 0U)?.Header.AssetType & 65535U;
+			return valueCount == null ? null : this.ParseProperties(content, this.ReadStrings(content, 16), (int)valueCount);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -159,19 +159,19 @@ namespace MaxFileInfo
                 try
                 {
                     List<AssetRecord> list = new List<AssetRecord>();
-                    BinaryReader pro = new BinaryReader(memoryStream);
+                    BinaryReader reader = new BinaryReader(memoryStream);
                     memoryStream.Seek(0L, SeekOrigin.Begin);
                     // Each record takes 62 bytes (16 + 2 + 4 + 4 + 36 requested), and a trailing
                     // partial record is ignored.
-                    for (int i = 0; i < pro.BaseStream.Length / 62; i++)
+                    for (int i = 0; i < reader.BaseStream.Length / 62; i++)
                     {
                         list.Add(new AssetRecord
                         {
-                            Id = new Guid(pro.ReadBytes(16)),
-                            Flags = BitConverter.ToUInt16(pro.ReadBytes(2), 0),
-                            Size = BitConverter.ToInt32(pro.ReadBytes(4), 0),
-                            Reserved = BitConverter.ToInt16(pro.ReadBytes(4), 0),
-                            Data = pro.ReadBytes(36),
+                            Id = new Guid(reader.ReadBytes(16)),
+                            Flags = BitConverter.ToUInt16(reader.ReadBytes(2), 0),
+                            Size = BitConverter.ToInt32(reader.ReadBytes(4), 0),
+                            Reserved = BitConverter.ToInt16(reader.ReadBytes(4), 0),
+                            Data = reader.ReadBytes(36),
                             Entries = new List<PropertyRecord>()
                         });
                         // The 36 data bytes are the record's header: category, UID, type.

@@ -177,11 +177,11 @@ namespace MaxFileInfo
 					}
 					if (command == "-PROPERTY")
 					{
-						string[] files2 = new string[ars.Length - 1];
+						string[] files = new string[ars.Length - 1];
 						if (ars.Length > 1)
 						{
-							Array.Copy(ars, 1, files2, 0, ars.Length - 1);
-							Program.PrintPropert(files2);
+							Array.Copy(ars, 1, files, 0, ars.Length - 1);
+							Program.PrintPropert(files);
 						}
 						else
 						{
