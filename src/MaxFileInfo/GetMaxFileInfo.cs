@@ -44,7 +44,7 @@ namespace MaxFileInfo
 			List<MaxFileAsset> assets = new List<MaxFileAsset>();
 			// Any non-empty stream shorter than 16 bytes cannot hold the 16-byte tail that
 			// ReadStrings skips.
-			if (maxStreamInfoContent.Length > 0 && (long)maxStreamInfoContent.Length < 16L)
+			if (maxStreamInfoContent.Length > 0 && maxStreamInfoContent.Length < 16)
 			{
 				return null;
 			}
@@ -80,7 +80,7 @@ namespace MaxFileInfo
 			{
 				return null;
 			}
-			if ((!content.Any<byte>() && !entries.Any<PropertyRecord>()) || (entries.Any((PropertyRecord p) => (p.Header.AssetType & 4294901760U & 33554432U) != 0U) && content.Any<byte>() && (long)content.Length < 16L))
+			if ((!content.Any() && !entries.Any()) || (entries.Any((PropertyRecord p) => (p.Header.AssetType & 4294901760U & 33554432U) != 0U) && content.Any() && content.Length < 16))
 			{
 				return null;
 			}
@@ -98,7 +98,7 @@ namespace MaxFileInfo
 			byte[] primaryContent = this.ReadStreamContent(RecordSource.OpenRead(fileName), this.primaryStreamId.ToString());
 			// True only when both streams can be read, have data and the secondary stream is
 			// strictly shorter than the primary.
-			return secondaryContent != null && primaryContent != null && secondaryContent.Any<byte>() && primaryContent.Any<byte>() && (long)secondaryContent.Length < (long)primaryContent.Length;
+			return secondaryContent != null && primaryContent != null && secondaryContent.Any() && primaryContent.Any() && secondaryContent.Length < primaryContent.Length;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -128,7 +128,7 @@ namespace MaxFileInfo
                             blockIndex = blockIndex - blockIndex / 126 * 126 + 1;
                         }
                         // Block n of the stream is read from byte n * 512 of it.
-                        stream.Position = (long)(nextBlock * 512);
+                        stream.Position = nextBlock * 512;
                         list.AddRange(stream.ReadBytes(512));
                         blockIndex++;
                     }
@@ -211,7 +211,7 @@ namespace MaxFileInfo
 				int keyOffset = 0;
 				// The string table's start offset is a UInt16 found just past the name before
 				// "Strings", plus 20 bytes.
-				int stringOffset = (int)BitConverter.ToUInt16(data, names[names.FindIndex((string s) => s.Equals("Strings")) - 1].Length + 16 + 4);
+				int stringOffset = BitConverter.ToUInt16(data, names[names.FindIndex((string s) => s.Equals("Strings")) - 1].Length + 16 + 4);
 				Dictionary<int, string> dictionary = (from s in names
 				where s.Equals("Strings")
 				select s).Zip(from s in names
@@ -226,15 +226,15 @@ namespace MaxFileInfo
 				}).ToDictionary((ushort s) => (int)s, delegate(ushort s)
 				{
 					int start = stringOffset;
-					stringOffset = start + data.Skip(stringOffset + 1).TakeWhile((byte b) => b != 0).Count<byte>() + 2;
-					return Encoding.ASCII.GetString(data, start, data.Skip(start).TakeWhile((byte b) => b != 0).Count<byte>());
+					stringOffset = start + data.Skip(stringOffset + 1).TakeWhile((byte b) => b != 0).Count() + 2;
+					return Encoding.ASCII.GetString(data, start, data.Skip(start).TakeWhile((byte b) => b != 0).Count());
 				});
 				int position = 0;
 				List<MaxFileProperty> list = new List<MaxFileProperty>();
 				position = names[0].Length + 16 + 2 + data.Skip(names[0].Length + 16 + 2).TakeWhile((byte x) => x != 0).Count() + 2;
 				// The loop end comes from data[1] * 256 plus the header length, e.g. data[1] = 2
 				// and a 5-char first name gives 512 + 23 = 535.
-				while (position < (int)data[1] * 256 + names[0].Length + 16 + 2)
+				while (position < data[1] * 256 + names[0].Length + 16 + 2)
 				{
 					MaxFileProperty maxFileProperty = new MaxFileProperty();
 					if (position + 2 < data.Length)
@@ -244,15 +244,15 @@ namespace MaxFileInfo
 					position += data.Skip(position).TakeWhile((byte l) => l != 0).Count() + 2;
 					// The count is read 2 bytes past the name terminator, and the type 2 bytes
 					// after that.
-					maxFileProperty.Count = (int)BitConverter.ToUInt16(data, position += 2);
+					maxFileProperty.Count = BitConverter.ToUInt16(data, position += 2);
 					maxFileProperty.Type = (PropertyType)BitConverter.ToUInt16(data, position + 2);
 					position += 4;
 					maxFileProperty.Values = new List<string>();
 					if (maxFileProperty.Type == PropertyType.Reference)
 					{
-						Enumerable.Range(0, maxFileProperty.Count).ToList<int>().ForEach(delegate(int i)
+						Enumerable.Range(0, maxFileProperty.Count).ToList().ForEach(delegate(int i)
 						{
-							maxFileProperty.Values.Add(dictionary[(int)BitConverter.ToUInt16(data, position + 2 * i)]);
+							maxFileProperty.Values.Add(dictionary[BitConverter.ToUInt16(data, position + 2 * i)]);
 						});
 						position += 2 * maxFileProperty.Count;
 						list.Add(maxFileProperty);
@@ -262,7 +262,7 @@ namespace MaxFileInfo
 						// Only Reference and Int types are decoded; any other type, or an Int
 						// array that would run past the data, stops parsing and keeps what was
 						// read so far.
-						if (maxFileProperty.Type != PropertyType.Int || ((long)(position + 4 * maxFileProperty.Count + 2) > (long)data.Length && maxFileProperty.Count != 1))
+						if (maxFileProperty.Type != PropertyType.Int || (position + 4 * maxFileProperty.Count + 2 > data.Length && maxFileProperty.Count != 1))
 						{
 							break;
 						}
@@ -277,7 +277,7 @@ namespace MaxFileInfo
 							// A multi-value Int takes its count from the caller instead of the
 							// stored count.
 							maxFileProperty.Count = count;
-							Enumerable.Range(0, maxFileProperty.Count).ToList<int>().ForEach(delegate(int i)
+							Enumerable.Range(0, maxFileProperty.Count).ToList().ForEach(delegate(int i)
 							{
 								maxFileProperty.Values.Add(BitConverter.ToInt32(data, position + 4 * i).ToString());
 							});
@@ -308,7 +308,7 @@ namespace MaxFileInfo
 				{
 					// Splits the data at zero bytes into strings and stops tailLength bytes before
 					// the end; a stream shorter than 4 bytes throws and gives null.
-					while ((long)position < (long)(data.Length - tailLength))
+					while (position < data.Length - tailLength)
 					{
 						string s = Encoding.ASCII.GetString(data, position, data.Skip(position).TakeWhile((byte l) => l != 0).Count());
 						list.Add(s);
