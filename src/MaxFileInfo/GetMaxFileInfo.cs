@@ -107,7 +107,7 @@ namespace MaxFileInfo
             byte[] result;
             try
 			{
-                var stream = source.OpenStream(streamName);
+                RecordStream stream = source.OpenStream(streamName);
                 try
                 {
                     // Rounds the stream length up to whole 512-byte blocks, e.g. 1025 bytes gives

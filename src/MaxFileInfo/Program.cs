@@ -149,11 +149,9 @@ namespace MaxFileInfo
 			}
 			else
 			{
-				string argument = ars[0];
-				CultureInfo invariantCulture = CultureInfo.InvariantCulture;
 				// The command is matched case-insensitively with the invariant culture, so
 				// "-asset" and "-ASSET" both work on any system locale.
-				string command = argument.ToUpper(invariantCulture);
+				string command = ars[0].ToUpper(CultureInfo.InvariantCulture);
 				if (command != null)
 				{
 					if (command == "-ASSET")
