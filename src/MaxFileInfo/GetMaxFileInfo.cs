@@ -80,14 +80,14 @@ namespace MaxFileInfo
 			{
 				return null;
 			}
-			if ((!content.Any() && !entries.Any()) || (entries.Any((PropertyRecord p) => (p.Header.AssetType & 4294901760U & 33554432U) != 0U) && content.Any() && content.Length < 16))
+			if ((!content.Any() && !entries.Any()) || (entries.Any((PropertyRecord p) => (p.Header.AssetType & 0xFFFF0000U & 0x02000000U) != 0U) && content.Any() && content.Length < 16))
 			{
 				return null;
 			}
 			// Entries flagged with bit 0x02000000 in the upper half of AssetType carry a count in
 			// the lower 16 bits, which ParseProperties uses for multi-value Int properties. A file
 			// with no such entry gives null.
-			uint? valueCount = entries.FirstOrDefault((PropertyRecord p) => (p.Header.AssetType & 4294901760U & 33554432U) != 0U)?.Header.AssetType & 65535U;
+			uint? valueCount = entries.FirstOrDefault((PropertyRecord p) => (p.Header.AssetType & 0xFFFF0000U & 0x02000000U) != 0U)?.Header.AssetType & 0xFFFFU;
 			return valueCount == null ? null : this.ParseProperties(content, this.ReadStrings(content, 16), (int)valueCount);
 		}
 
